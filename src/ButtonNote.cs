@@ -61,9 +61,8 @@ public class ButtonNote : MonoBehaviour
 				{
 					int holdDuration = Random.Range(minHold, maxHold);
 
-					// Integer division gives a centre offset of -1 for durations 2 and 3 and -2
-					// for 4.
-					_box.center 		= new Vector3(0, 0, -holdDuration / 2);
+					// The centre sits half the hold behind the head, so the box starts at the head.
+					_box.center 		= new Vector3(0, 0, -holdDuration / 2f);
 					_box.size 			= new Vector3(1f, 2f, 1 + holdDuration);
 					_upArrow.transform.localScale = new Vector3(0.5f, holdDuration + 0.5f, 1f);
 				}

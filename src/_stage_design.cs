@@ -141,6 +141,14 @@ public class _stage_design : MonoBehaviour
 
     void update_background_ping_pong()
     {
+        // The style's colours are spread evenly over the gradient, from 0 to 1.
+        Color[] colors = _styles_stage[_style_selected]._Background_color_pingpong;
+        GradientColorKey[] keys = new GradientColorKey[colors.Length];
+        for(int i = 0 ; i < colors.Length ; i++)
+        {
+            keys[i] = new GradientColorKey(colors[i], colors.Length > 1 ? i / (float)(colors.Length - 1) : 0);
+        }
+        _backpingpong._gradient.SetKeys(keys, _backpingpong._gradient.alphaKeys);
     }
 
     void update_gems()

@@ -22,16 +22,20 @@ public class RhythmTests : Play
         Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 
-    /// <summary> The lane of an untapped note within half a unit under that height above its button, or -1. </summary>
+    /// <summary>
+    /// The lane of an untapped note within half a unit under that height above its button, with no
+    /// note between it and the button, or -1.
+    /// </summary>
     static int LaneWithNoteAt(float height, System.Func<ButtonNote, bool> which = null) =>
         Enumerable.Range(0, 4).FirstOrDefault(l => Notes(l).Any(n => !n.isClick && (which == null || which(n))
-            && Height(n, l) < height && Height(n, l) > height - 0.5f), -1);
+            && Height(n, l) < height && Height(n, l) > height - 0.5f
+            && !Notes(l).Any(m => m != n && Height(m, l) > -1 && Height(m, l) < Height(n, l))), -1);
 
     /// <summary> Waits for the next untapped note to come within that height of its button, and gives its lane. </summary>
     static int NoteAt(float height, System.Func<ButtonNote, bool> which = null)
     {
         int lane = -1;
-        WaitUntil(() => (lane = LaneWithNoteAt(height, which)) >= 0);
+        WaitUntil(() => (lane = LaneWithNoteAt(height, which)) >= 0, 40);
         return lane;
     }
 
@@ -141,13 +145,14 @@ public class RhythmTests : Play
     }
 
     [Theory]
-    [InlineData(0.2f, 100)]
-    [InlineData(0.7f, 50)]
-    [InlineData(1.9f, 10)]
-    public void R7_the_grade_follows_the_notes_height_above_the_button(float height, int score)
+    [InlineData(0.2f, 0, 100)]
+    [InlineData(0.7f, 0, 50)]
+    [InlineData(1.9f, 0, 10)]
+    [InlineData(0.7f, 3, 50)]
+    public void R7_the_grade_follows_the_head_of_a_note_or_hold_above_the_button(float height, int hold, int score)
     {
         StartSong("Song C");
-        Tap(Button(NoteAt(height)));
+        Tap(Button(NoteAt(height, n => n.GetComponent<BoxCollider>().size.z == 1 + hold)));
 
         Assert.Equal(score, Score);
     }

@@ -18,7 +18,7 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
     }
 
-    public enum KeyCode { None = 0, Space = 32, Escape = 27 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {

@@ -58,7 +58,6 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 offset;
         public Vector2 size = new Vector2(1, 1);
     }
 
@@ -101,7 +100,7 @@ namespace UnityEngine
             foreach (BoxCollider2D c in Engine.Live<BoxCollider2D>())
             {
                 Vector3 p = c.transform.InverseTransformPoint(new Vector3(origin.x, origin.y, c.transform.position.z));
-                if (Math.Abs(p.x - c.offset.x) <= c.size.x / 2 && Math.Abs(p.y - c.offset.y) <= c.size.y / 2)
+                if (Math.Abs(p.x) <= c.size.x / 2 && Math.Abs(p.y) <= c.size.y / 2)
                     return new RaycastHit2D { collider = c };
             }
             return default;

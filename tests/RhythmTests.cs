@@ -161,11 +161,15 @@ public class RhythmTests : Play
     public void R7_holding_on_a_hold_note_scores_perfect_again_at_each_delay()
     {
         StartSong("Song C");
-        Tap(Button(NoteAt(0.2f, n => n.GetComponent<BoxCollider>().size.z > 1)), "press");
+        int lane = NoteAt(0.2f, n => n.GetComponent<BoxCollider>().size.z > 1);
+        Tap(Button(lane), "press");
         Do("wait 0.5");
 
         Assert.Equal(200, Score);
+        Animator button = Find<Animator>("Button " + (lane + 1));
+        Assert.True(button.GetBool("Click"));
         Do("release");
+        Assert.False(button.GetBool("Click"));
     }
 
     [Fact]

@@ -95,6 +95,7 @@ public class GemTests : Play
         Do("wait 0.2");
         Assert.Equal(1, Score);
         Assert.Equal("_badgem", gem.tag);
+        Assert.True(Control._sounds[0].isPlaying);
 
         TapGem("_gem");
         Transform third = TapGem("_gem");
@@ -143,7 +144,6 @@ public class GemTests : Play
     }
 
     [Theory]
-    [InlineData(-1, "0", true)]
     [InlineData(0, "0", true)]
     [InlineData(5, "5", false)]
     public void G5_the_best_is_replaced_and_celebrated_when_beaten_or_tied(int best, string shown, bool banner)

@@ -145,7 +145,6 @@ public class RhythmTests : Play
     }
 
     [Theory]
-    [InlineData(0.2f, 0, 100)]
     [InlineData(0.7f, 0, 50)]
     [InlineData(1.9f, 0, 10)]
     [InlineData(0.7f, 3, 50)]

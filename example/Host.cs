@@ -40,7 +40,7 @@ public static class Host
         switch (words[0])
         {
             case "wait":
-                for (int i = (int)Math.Round(Number(rest) * 60); i > 0 && !Engine.quit; i--) Engine.Frame();
+                for (int i = (int)Math.Round(Number(rest) * 60); i > 0 && !Engine.quit; i--) Frame();
                 break;
             case "tap":
                 Run("press " + rest);
@@ -50,15 +50,15 @@ public static class Host
                 float[] xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(Number).ToArray();
                 Engine.mousePosition = new Vector3(xy[0], xy[1]);
                 Engine.mouseHeld = true;
-                Engine.Frame();
+                Frame();
                 break;
             case "release":
                 Engine.mouseHeld = false;
-                Engine.Frame();
+                Frame();
                 break;
             case "key":
                 Engine.key = Enum.Parse<KeyCode>(rest);
-                Engine.Frame();
+                Frame();
                 break;
             case "click":
                 Button button = Engine.objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Button>())
@@ -67,11 +67,8 @@ public static class Host
                     Console.WriteLine("No button " + rest);
                 else
                 {
-                    int scene = SceneManager.GetActiveScene().handle;
                     button.onClick.Invoke();
-                    Engine.Frame();
-                    // A scene that loaded shows after its first frame.
-                    if (SceneManager.GetActiveScene().handle != scene) Engine.Frame();
+                    Frame();
                 }
                 break;
             case "show":
@@ -83,6 +80,14 @@ public static class Host
                 Console.WriteLine("Unknown command: " + command);
                 break;
         }
+    }
+
+    /// <summary> Runs a frame; a scene that loaded at its end shows after its own first frame. </summary>
+    static void Frame()
+    {
+        int scene = SceneManager.GetActiveScene().handle;
+        Engine.Frame();
+        if (SceneManager.GetActiveScene().handle != scene) Engine.Frame();
     }
 
     static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);

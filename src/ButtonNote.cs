@@ -32,9 +32,9 @@ public class ButtonNote : MonoBehaviour
         if (!_move || SongManager.Init.Pause)
             return;
 
-        // Notes move along local forward by the current speed each frame, so movement depends on
-        // frame rate.
-        transform.Translate(Vector3.forward * _gameManager.speed);
+        // Notes move along local forward by the current speed, in units per frame at 60 frames a
+        // second, scaled by the frame's time so they keep pace at any frame rate.
+        transform.Translate(Vector3.forward * _gameManager.speed * 60 * Time.deltaTime);
     }
 
     /// <summary>

@@ -141,6 +141,7 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public void ClickHome()
     {
+        Time.timeScale = 1f;
         SongManager.Init.Pause = false;
         SceneManager.LoadScene("Main Menu");
     }

@@ -176,7 +176,9 @@ public class _gamecontroll : MonoBehaviour
     {
         _levelgame++;
         // A new threshold is set only when this level's _max_score_level is nonzero and a later
-        // style exists; otherwise the old one stays.
+        // style exists; otherwise there is none, so the level holds when the score falls and
+        // climbs back.
+        _score_to_loadlevel = 0;
         if (GetComponent<_stage_design>()._styles_stage[_levelgame]._max_score_level != 0)
         {
             if (GetComponent<_stage_design>()._styles_stage.Count - 1 > _levelgame)
@@ -584,9 +586,9 @@ public class _gamecontroll : MonoBehaviour
         _count_chain = 0;
         // -1 makes updatechain restart from the first combo threshold.
         _next_chain = -1;
-        updatechain();
         if (_use_chains)
         {
+            updatechain();
             if (_chain_obj.gameObject.activeSelf)
             {
                 StartCoroutine(_hiddenchain());

@@ -243,6 +243,7 @@ public class _stage_design : MonoBehaviour
         Vector3 pos = new Vector3();
         Vector3 sca = new Vector3();
         Quaternion rot = new Quaternion();
+        bool _found = _object != null;
         if(_object!=null){
             pos = _object.transform.position;
             rot = _object.transform.rotation;
@@ -252,9 +253,9 @@ public class _stage_design : MonoBehaviour
 
         _object = new GameObject();
         _object.name = "_gems_game";
-        // A zero position is taken to mean there was no earlier root, so its rotation and scale
-        // are dropped as well.
-        if(pos == Vector3.zero)
+        // With no earlier root the new one sits at the origin; else it takes the old root's
+        // position, rotation and scale.
+        if(!_found)
         {
             _object.transform.position = new Vector3(0,0,0);
         }else{

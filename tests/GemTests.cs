@@ -143,6 +143,16 @@ public class GemTests : Play
         Assert.True(PlayerPrefs.HasKey("bestscore"));
     }
 
+    [Fact]
+    public void G5_on_a_stage_with_no_chains_a_bad_gem_still_costs_an_attempt()
+    {
+        Engine.AddScene("Gems with no chains", () => { Scenes.Gems(); Stage._chains_combo = new _chains[0]; });
+        Host.Start("Gems with no chains");
+        Do("click Start");
+        TapGem("_badgem");
+        Assert.Equal(2, AttemptsShown);
+    }
+
     [Theory]
     [InlineData(0, "0", true)]
     [InlineData(5, "5", false)]
@@ -200,6 +210,28 @@ public class GemTests : Play
         Assert.Equal(y, Control._gems[0].position.y);
         Do("wait 3");
         Assert.Equal(style._speed_gems, Fall(), 3);
+    }
+
+    [Fact]
+    public void G7_past_the_last_style_a_score_that_falls_and_climbs_back_to_the_threshold_keeps_counting()
+    {
+        NoPenalty();
+        Do("click Start");
+        Control._score = 4;
+        TapGem("_gem");
+        Do("wait 3.5");
+        Control._score = 14;
+        TapGem("_gem");
+        Do("wait 3.5");
+        Assert.Equal(2, Stage._style_selected);
+
+        Stage._penalize_no_touch_gem = _stage_design._penalize.Remove_Score;
+        WaitUntil(() => Score < 15);
+        NoPenalty();
+        TapGem("_gem");
+        Do("wait 0.35");
+        Assert.Equal(16, Score);
+        Assert.Equal(2, Stage._style_selected);
     }
 
     [Fact]

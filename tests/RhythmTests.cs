@@ -118,10 +118,14 @@ public class RhythmTests : Play
 
         Assert.True(Manager.speed > speed);
         Assert.True(Enumerable.Range(0, 4).Count(l => Notes(l).Length > 0) >= 2);
-        ButtonNote note = Enumerable.Range(0, 4).SelectMany(Notes).First();
+        ButtonNote note = Enumerable.Range(0, 4).SelectMany(Notes).OrderBy(n => -n.transform.position.y).First();
         float y = note.transform.position.y;
         Do("wait 0.1");
         Assert.True(note.transform.position.y < y);
+        // On a device at 30 frames a second a frame takes twice as long, and a note falls twice as far.
+        y = note.transform.position.y;
+        Engine.Frame(1 / 30f);
+        Assert.Equal(Manager.speed * 2, y - note.transform.position.y, 3);
 
         ButtonSpawner lane = Manager._spawner[0];
         for (int i = 0; i < 400; i++) lane.SpawnButton();
@@ -235,6 +239,7 @@ public class RhythmTests : Play
         Do("click Pause", "click Home");
         Assert.Equal("Main Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         StartSong("Song B");
+        Assert.True(Manager.GetComponent<AudioSource>().isPlaying);
         Do("click Pause", "click Exit");
         Assert.True(Engine.quit);
     }

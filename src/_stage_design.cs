@@ -244,7 +244,7 @@ public class _stage_design : MonoBehaviour
         Vector3 sca = new Vector3();
         Quaternion rot = new Quaternion();
         bool _found = _object != null;
-        if(_object!=null){
+        if(_found){
             pos = _object.transform.position;
             rot = _object.transform.rotation;
             sca = _object.transform.localScale;

@@ -118,7 +118,7 @@ public class RhythmTests : Play
 
         Assert.True(Manager.speed > speed);
         Assert.True(Enumerable.Range(0, 4).Count(l => Notes(l).Length > 0) >= 2);
-        ButtonNote note = Enumerable.Range(0, 4).SelectMany(Notes).OrderBy(n => -n.transform.position.y).First();
+        ButtonNote note = Enumerable.Range(0, 4).SelectMany(Notes).OrderByDescending(n => n.transform.position.y).First();
         float y = note.transform.position.y;
         Do("wait 0.1");
         Assert.True(note.transform.position.y < y);

@@ -35,7 +35,7 @@ public class GemTests : Play
     }
 
     [Fact]
-    public void G1_the_stage_the_attempts_the_hud_and_the_touch_zone_are_laid_out()
+    public void the_stage_the_attempts_the_hud_and_the_touch_zone_are_laid_out()
     {
         Assert.Equal(20, Control._g_lines.Count);
         Assert.All(Control._g_lines, line => Assert.Equal(4, line._gems.Length));
@@ -53,7 +53,7 @@ public class GemTests : Play
     }
 
     [Fact]
-    public void G2_level_0_starts_with_bad_gems_scrolling_round_and_the_background_spinning_through_its_colours()
+    public void level_0_starts_with_bad_gems_scrolling_round_and_the_background_spinning_through_its_colours()
     {
         _custom_design style = Stage._styles_stage[0];
         Assert.Equal(style._good_gem_color, Control._color.sprite);
@@ -78,7 +78,7 @@ public class GemTests : Play
     }
 
     [Fact]
-    public void G3_after_start_each_row_coming_back_on_top_gets_one_good_gem()
+    public void after_start_each_row_coming_back_on_top_gets_one_good_gem()
     {
         Do("click Start", "wait 5");
 
@@ -87,7 +87,7 @@ public class GemTests : Play
     }
 
     [Fact]
-    public void G4_good_gems_score_and_a_chain_shows_its_banner_and_raises_the_multiplier()
+    public void good_gems_score_and_a_chain_shows_its_banner_and_raises_the_multiplier()
     {
         NoPenalty();
         Do("click Start");
@@ -106,7 +106,7 @@ public class GemTests : Play
     }
 
     [Fact]
-    public void G4_each_threshold_raises_the_multiplier_the_last_holds_and_a_bad_tap_starts_over()
+    public void each_threshold_raises_the_multiplier_the_last_holds_and_a_bad_tap_starts_over()
     {
         NoPenalty();
         Do("click Start");
@@ -127,7 +127,7 @@ public class GemTests : Play
     }
 
     [Fact]
-    public void G5_bad_gems_cost_attempts_and_the_last_ends_the_game_with_the_score_and_the_best()
+    public void bad_gems_cost_attempts_and_the_last_ends_the_game_with_the_score_and_the_best()
     {
         Do("click Start");
         TapGem("_badgem");
@@ -144,7 +144,7 @@ public class GemTests : Play
     }
 
     [Fact]
-    public void G5_on_a_stage_with_no_chains_a_bad_gem_still_costs_an_attempt()
+    public void on_a_stage_with_no_chains_a_bad_gem_still_costs_an_attempt()
     {
         Engine.AddScene("Gems with no chains", () => { Scenes.Gems(); Stage._chains_combo = new _chains[0]; });
         Host.Start("Gems with no chains");
@@ -156,7 +156,7 @@ public class GemTests : Play
     [Theory]
     [InlineData(0, "0", true)]
     [InlineData(5, "5", false)]
-    public void G5_the_best_is_replaced_and_celebrated_when_beaten_or_tied(int best, string shown, bool banner)
+    public void the_best_is_replaced_and_celebrated_when_beaten_or_tied(int best, string shown, bool banner)
     {
         PlayerPrefs.SetInt("bestscore", best);
         Do("click Start");
@@ -174,7 +174,7 @@ public class GemTests : Play
     [InlineData(_stage_design._penalize.Remove_Attempts, 3, 2, false)]
     [InlineData(_stage_design._penalize.Remove_Attempts_and_Chain, 3, 2, false)]
     [InlineData(_stage_design._penalize.Remove_Score_and_Chain, 2, 3, false)]
-    public void G6_a_good_gem_scrolling_away_untapped_is_penalised_as_set(_stage_design._penalize penalize, int score, int attempts, bool chain)
+    public void a_good_gem_scrolling_away_untapped_is_penalised_as_set(_stage_design._penalize penalize, int score, int attempts, bool chain)
     {
         Stage._penalize_no_touch_gem = penalize;
         Do("click Start");
@@ -192,7 +192,7 @@ public class GemTests : Play
     }
 
     [Fact]
-    public void G7_reaching_the_levels_score_loads_the_next_style_behind_the_level_up_banner()
+    public void reaching_the_levels_score_loads_the_next_style_behind_the_level_up_banner()
     {
         NoPenalty();
         Do("click Start");
@@ -213,7 +213,7 @@ public class GemTests : Play
     }
 
     [Fact]
-    public void G7_past_the_last_style_a_score_that_falls_and_climbs_back_to_the_threshold_keeps_counting()
+    public void past_the_last_style_a_score_that_falls_and_climbs_back_to_the_threshold_keeps_counting()
     {
         NoPenalty();
         Do("click Start");
@@ -235,7 +235,7 @@ public class GemTests : Play
     }
 
     [Fact]
-    public void G8_with_add_speed_time_the_speed_rises_every_three_seconds_up_to_the_next_styles()
+    public void with_add_speed_time_the_speed_rises_every_three_seconds_up_to_the_next_styles()
     {
         Do("click Start");
         float fall = Fall();
@@ -250,7 +250,7 @@ public class GemTests : Play
     [InlineData(0.7f, 3f, 0)]
     [InlineData(-5f, -3.7f, 0)]
     [InlineData(-3.3f, 0.3f, 1)]
-    public void G9_taps_count_only_inside_the_touch_zone(float from, float to, int score)
+    public void taps_count_only_inside_the_touch_zone(float from, float to, int score)
     {
         NoPenalty();
         Do("click Start");
@@ -261,7 +261,7 @@ public class GemTests : Play
     }
 
     [Fact]
-    public void G10_pause_resume_retry_and_exit()
+    public void pause_resume_retry_and_exit()
     {
         AudioSource theme = Control.GetComponent<music_control>()._theme;
         Transform gem = Control._gems[0];
@@ -287,7 +287,7 @@ public class GemTests : Play
     }
 
     [Fact]
-    public void G11_retry_after_game_over_starts_again_at_level_0()
+    public void retry_after_game_over_starts_again_at_level_0()
     {
         NoPenalty();
         Do("click Start");
@@ -306,7 +306,7 @@ public class GemTests : Play
     }
 
     [Fact]
-    public void G12_start_retry_and_game_over_show_and_hide_their_ads()
+    public void start_retry_and_game_over_show_and_hide_their_ads()
     {
         Do("click Start");
         Assert.Equal(new[] { "show banner banner-1 Smart_Banner Bottom" }, AdNetwork.log);

@@ -54,7 +54,7 @@ public class RhythmTests : Play
     }
 
     [Fact]
-    public void R1_the_menu_shows_the_title_the_best_score_the_music_and_a_cover_per_song()
+    public void the_menu_shows_the_title_the_best_score_the_music_and_a_cover_per_song()
     {
         PlayerPrefs.SetInt("BestScore", 1234);
         Host.Start("Main Menu");
@@ -70,7 +70,7 @@ public class RhythmTests : Play
     }
 
     [Fact]
-    public void R2_play_shows_the_song_list_in_place_of_the_title()
+    public void play_shows_the_song_list_in_place_of_the_title()
     {
         Do("click Play");
 
@@ -79,7 +79,7 @@ public class RhythmTests : Play
     }
 
     [Fact]
-    public void R3_more_and_rate_open_their_addresses()
+    public void more_and_rate_open_their_addresses()
     {
         Do("click More", "click Rate");
 
@@ -87,7 +87,7 @@ public class RhythmTests : Play
     }
 
     [Fact]
-    public void R4_exit_and_escape_quit()
+    public void exit_and_escape_quit()
     {
         Do("click Exit");
         Assert.True(Engine.quit);
@@ -98,7 +98,7 @@ public class RhythmTests : Play
     }
 
     [Fact]
-    public void R5_a_chosen_song_loads_the_game_and_plays_after_a_second()
+    public void a_chosen_song_loads_the_game_and_plays_after_a_second()
     {
         Do("click Play", "click Song B", "wait 0.9");
         AudioSource song = Manager.GetComponent<AudioSource>();
@@ -110,7 +110,7 @@ public class RhythmTests : Play
     }
 
     [Fact]
-    public void R6_notes_spawn_in_random_lanes_from_growing_pools_and_fall_faster()
+    public void notes_spawn_in_random_lanes_from_growing_pools_and_fall_faster()
     {
         StartSong("Song C");
         float speed = Manager.speed;
@@ -135,7 +135,7 @@ public class RhythmTests : Play
     }
 
     [Fact]
-    public void R7_a_tap_grades_the_note_on_the_button_and_an_empty_lane_is_a_miss()
+    public void a_tap_grades_the_note_on_the_button_and_an_empty_lane_is_a_miss()
     {
         StartSong("Song C");
         Tap(Button(NoteAt(0.2f)));
@@ -152,7 +152,7 @@ public class RhythmTests : Play
     [InlineData(0.7f, 0, 50)]
     [InlineData(1.9f, 0, 10)]
     [InlineData(0.7f, 3, 50)]
-    public void R7_the_grade_follows_the_head_of_a_note_or_hold_above_the_button(float height, int hold, int score)
+    public void the_grade_follows_the_head_of_a_note_or_hold_above_the_button(float height, int hold, int score)
     {
         StartSong("Song C");
         Tap(Button(NoteAt(height, n => n.GetComponent<BoxCollider>().size.z == 1 + hold)));
@@ -161,7 +161,7 @@ public class RhythmTests : Play
     }
 
     [Fact]
-    public void R7_holding_on_a_hold_note_scores_perfect_again_at_each_delay()
+    public void holding_on_a_hold_note_scores_perfect_again_at_each_delay()
     {
         StartSong("Song C");
         int lane = NoteAt(0.2f, n => n.GetComponent<BoxCollider>().size.z > 1);
@@ -176,7 +176,7 @@ public class RhythmTests : Play
     }
 
     [Fact]
-    public void R8_a_passing_note_is_a_miss_unless_tapped_and_goes_back_to_its_pool()
+    public void a_passing_note_is_a_miss_unless_tapped_and_goes_back_to_its_pool()
     {
         StartSong("Song C");
         int lane = NoteAt(0.2f);
@@ -190,7 +190,7 @@ public class RhythmTests : Play
     }
 
     [Fact]
-    public void R9_pause_stops_time_music_notes_and_taps_until_resume()
+    public void pause_stops_time_music_notes_and_taps_until_resume()
     {
         StartSong("Song C");
         int lane = NoteAt(0.2f);
@@ -212,7 +212,7 @@ public class RhythmTests : Play
     }
 
     [Fact]
-    public void R10_the_songs_end_brings_game_over_and_a_new_best_shown_in_the_menu()
+    public void the_songs_end_brings_game_over_and_a_new_best_shown_in_the_menu()
     {
         StartSong("Song A");
         float end = Time.time + 4;
@@ -228,7 +228,7 @@ public class RhythmTests : Play
     }
 
     [Fact]
-    public void R11_home_retry_and_exit()
+    public void home_retry_and_exit()
     {
         StartSong("Song B");
         Do("wait 2", "click Pause", "click Retry", "wait 1.1");
@@ -245,7 +245,7 @@ public class RhythmTests : Play
     }
 
     [Fact]
-    public void R12_start_retry_and_game_over_show_and_hide_their_ads()
+    public void start_retry_and_game_over_show_and_hide_their_ads()
     {
         StartSong("Song A");
         Assert.Equal(new[] { "show banner banner-1 Smart_Banner Bottom" }, AdNetwork.log);
@@ -257,7 +257,7 @@ public class RhythmTests : Play
     }
 
     [Fact]
-    public void R13_the_light_sweeps_its_gradient_back_and_forth()
+    public void the_light_sweeps_its_gradient_back_and_forth()
     {
         StartSong("Song B");
         Light light = Find<Light>("Light");

@@ -18,7 +18,7 @@ public class _gamecontroll : MonoBehaviour
     /// Column history for _create_good_gem: [0] and [1] hold earlier picks, [2] toggles on every
     /// pick.
     /// </summary>
-    private int[] _lstopt = new int[3] { -1, 0, 0 };
+    private int[] _last_picks = new int[3] { -1, 0, 0 };
     private float speed;
     private float _limit_y;
     float[] _ylimits = new float[2];
@@ -52,7 +52,7 @@ public class _gamecontroll : MonoBehaviour
     /// <summary>
     /// One y per row; 20 entries, so at most 20 rows can be tracked.
     /// </summary>
-    float[] _y = new float[20] { 0f,0f,0f,0f,0f,0f,0f,0f,0f,0f,0f,0f,0f,0f,0f,0f,0f,0f,0f,0f };
+    float[] _y = new float[20];
     int _levelgame = -1;
     /// <summary>
     /// Once called, taps count only strictly between _b below and _a above, in world y.
@@ -70,10 +70,9 @@ public class _gamecontroll : MonoBehaviour
             _y[i] = _g_lines[i]._gems[0].position.y;
         }
         _chain_txt = GameObject.Find("_chaintxt").GetComponent<Text>();
-        _chain_obj = _chain_txt.transform.parent.gameObject.GetComponent<Image>();
+        _chain_obj = _chain_txt.transform.parent.GetComponent<Image>();
         // Recycle limit is -orthographicSize minus one _size: 5 and 0.5 give -5.5.
-        _limit_y = -Camera.main.orthographicSize;
-        _limit_y = _limit_y - GetComponent<_stage_design>()._size;
+        _limit_y = -Camera.main.orthographicSize - GetComponent<_stage_design>()._size;
         _t_attempts = GetComponent<_stage_design>()._attempts;
         // loadlevel runs before _levelup is looked up, which works only because level 0 never
         // starts effectloadlevel.
@@ -100,12 +99,12 @@ public class _gamecontroll : MonoBehaviour
     {
         if (_create_gems)
         {
-            float _calc_progress = 0.15f;
+            float _max_speed = 0.15f;
             if (GetComponent<_stage_design>()._styles_stage.Count > _levelgame + 1)
             {
-                _calc_progress = GetComponent<_stage_design>()._styles_stage[_levelgame + 1]._speed_gems;
+                _max_speed = GetComponent<_stage_design>()._styles_stage[_levelgame + 1]._speed_gems;
             }
-            if (speed < _calc_progress)
+            if (speed < _max_speed)
             {
                 speed += 0.001f;
             }
@@ -263,14 +262,14 @@ public class _gamecontroll : MonoBehaviour
                 RaycastHit2D _hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
                 if (_hit)
                 {
-                    Vector3 _nv = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                    if ((_nv.y < _ylimits[0] && _nv.y > _ylimits[1]) || !_zone_touch)
+                    Vector3 _point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                    if ((_point.y < _ylimits[0] && _point.y > _ylimits[1]) || !_zone_touch)
                     {
-                        if (_hit.transform.gameObject.tag == "_gem")
+                        if (_hit.transform.tag == "_gem")
                         {
                             _good_selection(_hit.transform);
                         }
-                        else if (_hit.transform.gameObject.tag == "_badgem")
+                        else if (_hit.transform.tag == "_badgem")
                         {
                             _bad_selection();
                         }
@@ -279,7 +278,7 @@ public class _gamecontroll : MonoBehaviour
             }
         }
     }
-    void _good_selection(Transform _go)
+    void _good_selection(Transform _gem)
     {
         // Chain runs before scoring, so the tap completing a chain already scores at the new
         // multiplier.
@@ -289,16 +288,16 @@ public class _gamecontroll : MonoBehaviour
         }
         StartCoroutine(add_score(_add_tap));
         // A taken gem is tagged bad, so tapping it again costs an attempt.
-        _go.tag = "_badgem";
+        _gem.tag = "_badgem";
         if (_add_tap > 1)
         {
-            GameObject _is = Instantiate(Resources.Load("_chain_icon")) as GameObject;
-            _is.GetComponent<SpriteRenderer>().color = _chaincolor;
-            _is.transform.parent = _go;
-            _is.transform.localPosition = new Vector3(0, 0, 0);
-            _is.name = "iconchain";
+            GameObject _icon = Instantiate(Resources.Load("_chain_icon")) as GameObject;
+            _icon.GetComponent<SpriteRenderer>().color = _chaincolor;
+            _icon.transform.parent = _gem;
+            _icon.transform.localPosition = Vector3.zero;
+            _icon.name = "iconchain";
         }
-        _go.GetComponent<SpriteRenderer>().sprite = GetComponent<_stage_design>().changecolor(true);
+        _gem.GetComponent<SpriteRenderer>().sprite = GetComponent<_stage_design>().changecolor(true);
         GetComponent<music_control>()._play(_sounds[0], 1);
     }
     IEnumerator add_score(int _add)
@@ -324,14 +323,14 @@ public class _gamecontroll : MonoBehaviour
         if (_count_chain == _next_chain)
         {
             string _txt_chain = string.Empty;
-            Color _b = Color.white;
+            Color _title_color = Color.white;
             for (int i = 0; i < GetComponent<_stage_design>()._chains_combo.Length; i++)
             {
                 if (GetComponent<_stage_design>()._chains_combo[i]._taps_to_chain == _next_chain)
                 {
                     _txt_chain = GetComponent<_stage_design>()._chains_combo[i]._chain_name;
                     _chaincolor = GetComponent<_stage_design>()._chains_combo[i]._chain_color;
-                    _b = GetComponent<_stage_design>()._chains_combo[i]._chain_color;
+                    _title_color = GetComponent<_stage_design>()._chains_combo[i]._chain_color;
                     _add_tap = GetComponent<_stage_design>()._chains_combo[i]._multiplicate_tap;
                     // The target is just the next entry, so thresholds must rise along the array:
                     // with {5, x2}, {10, x3}, tap 5 gives x2 and tap 10 gives x3.
@@ -342,12 +341,12 @@ public class _gamecontroll : MonoBehaviour
                     break;
                 }
             }
-            StartCoroutine(_updatechain(_txt_chain, _b));
+            StartCoroutine(_showchain(_txt_chain, _title_color));
         }
     }
-    IEnumerator _updatechain(string _title, Color _color)
+    IEnumerator _showchain(string _title, Color _title_color)
     {
-        StartCoroutine(_whiteflash(_color, _chain_txt));
+        StartCoroutine(_whiteflash(_title_color, _chain_txt));
         _chain_txt.text = _title;
         GetComponent<music_control>()._play(_sounds[2], 1);
         // A visible banner only gets new text; a hidden one slides in 20 units a frame until x
@@ -383,11 +382,11 @@ public class _gamecontroll : MonoBehaviour
     {
         float ElapsedTime = 0.0f;
         float TotalTime = 0.25f;
-        Color _b = _t.color;
+        Color _start_color = _t.color;
         while (ElapsedTime < TotalTime)
         {
             ElapsedTime += Time.deltaTime;
-            _t.color = Color.Lerp(_b, Color.white, ElapsedTime / TotalTime);
+            _t.color = Color.Lerp(_start_color, Color.white, ElapsedTime / TotalTime);
             yield return null;
         }
         ElapsedTime = 0.0f;
@@ -405,8 +404,7 @@ public class _gamecontroll : MonoBehaviour
         // x=-1500, made opaque and disabled.
         while (_chain_obj.color.a > 0)
         {
-            float _a = _chain_txt.color.a;
-            _a -= 0.1f;
+            float _a = _chain_txt.color.a - 0.1f;
             yield return null;
             _chain_txt.color = new Color(_chain_txt.color.r, _chain_txt.color.g, _chain_txt.color.b, _a);
             _chain_obj.color = new Color(_chain_obj.color.r, _chain_obj.color.g, _chain_obj.color.b, _a);
@@ -444,7 +442,7 @@ public class _gamecontroll : MonoBehaviour
     string _rename_line(int _cline)
     {
         int _npos = 0;
-        if (_cline == 19)
+        if (_cline == _y.Length - 1)
         {
             _npos = 0;
         }
@@ -464,29 +462,27 @@ public class _gamecontroll : MonoBehaviour
             }
         }
     }
-    void _reset_gem(int l)
+    void _reset_gem(int _line)
     {
-        for (int i = 0; i < _g_lines[l]._gems.Length; i++)
+        for (int i = 0; i < _g_lines[_line]._gems.Length; i++)
         {
             // Each row sits _size*2 above the previous one in the ring. Row 0 stacks on _y[19],
             // not yet moved this frame; others stack on a row already moved.
-            if (l == 0)
+            if (_line == 0)
             {
-                float _f = _y[_y.Length - 1];
-                _y[l] = _f + GetComponent<_stage_design>()._size * 2;
-                _y[l] -= 0.06f;
+                _y[_line] = _y[_y.Length - 1] + GetComponent<_stage_design>()._size * 2;
+                _y[_line] -= 0.06f;
             }
             else
             {
-                float _f = _y[l - 1];
-                _y[l] = _f + GetComponent<_stage_design>()._size * 2;
+                _y[_line] = _y[_line - 1] + GetComponent<_stage_design>()._size * 2;
             }
-            _g_lines[l]._gems[i].tag = "_badgem";
-            _g_lines[l]._gems[i].GetComponent<SpriteRenderer>().sprite = GetComponent<_stage_design>().changecolor(true);
+            _g_lines[_line]._gems[i].tag = "_badgem";
+            _g_lines[_line]._gems[i].GetComponent<SpriteRenderer>().sprite = GetComponent<_stage_design>().changecolor(true);
             if (_create_gems)
             {
                 // Gem names must parse as int row indices or int.Parse throws.
-                _create_good_gem(int.Parse(_g_lines[l]._gems[i].name), _g_lines[l]._gems[i].transform);
+                _create_good_gem(int.Parse(_g_lines[_line]._gems[i].name), _g_lines[_line]._gems[i]);
             }
         }
     }
@@ -521,7 +517,7 @@ public class _gamecontroll : MonoBehaviour
         int _npos = 0;
         if (_cline == 0)
         {
-            _npos = 19;
+            _npos = _y.Length - 1;
         }
         else
         {
@@ -531,9 +527,9 @@ public class _gamecontroll : MonoBehaviour
         _nposr += GetComponent<_stage_design>()._size * 2;
         return _nposr;
     }
-    void _create_good_gem(int _line, Transform _y)
+    void _create_good_gem(int _line, Transform _cell)
     {
-        bool _b = false;
+        bool _has_good = false;
         for (int i = 0; i < GetComponent<_stage_design>()._total_cells; i++)
         {
             // Any child of a cell is assumed to be the iconchain icon.
@@ -543,41 +539,41 @@ public class _gamecontroll : MonoBehaviour
             }
             if (_g_lines[_line]._gems[i].tag == "_gem")
             {
-                _b = true;
+                _has_good = true;
             }
         }
         // Called for every cell, but a good gem is placed only while the row has none, so it keeps
         // at most one.
-        if (!_b)
+        if (!_has_good)
         {
-            int _ln = Random.Range(0, GetComponent<_stage_design>()._total_cells);
+            int _column = Random.Range(0, GetComponent<_stage_design>()._total_cells);
             // Checked only on every other pick: if the two previous picks match and this one does
             // too, another column is drawn.
-            if (_lstopt[2] == 1)
+            if (_last_picks[2] == 1)
             {
-                if (_lstopt[0] == _lstopt[1] && _ln == _lstopt[0])
+                if (_last_picks[0] == _last_picks[1] && _column == _last_picks[0])
                 {
-                    List<int> _leftopt = new List<int>();
+                    List<int> _other_columns = new List<int>();
                     for (int i = 0; i < GetComponent<_stage_design>()._total_cells; i++)
                     {
-                        if (i != _ln)
+                        if (i != _column)
                         {
-                            _leftopt.Add(i);
+                            _other_columns.Add(i);
                         }
                     }
-                    _ln = _leftopt[Random.Range(0, _leftopt.Count)];
+                    _column = _other_columns[Random.Range(0, _other_columns.Count)];
                 }
-                _lstopt[0] = _ln;
-                _lstopt[2] = 0;
+                _last_picks[0] = _column;
+                _last_picks[2] = 0;
             }
             else
             {
-                _lstopt[1] = _ln;
-                _lstopt[2] = 1;
+                _last_picks[1] = _column;
+                _last_picks[2] = 1;
             }
-            _g_lines[_line]._gems[_ln].GetComponent<SpriteRenderer>().sprite = GetComponent<_stage_design>().changecolor(false);
-            _g_lines[_line]._gems[_ln].position = new Vector3(_g_lines[_line]._gems[_ln].position.x, _y.position.y, 0);
-            _g_lines[_line]._gems[_ln].tag = "_gem";
+            _g_lines[_line]._gems[_column].GetComponent<SpriteRenderer>().sprite = GetComponent<_stage_design>().changecolor(false);
+            _g_lines[_line]._gems[_column].position = new Vector3(_g_lines[_line]._gems[_column].position.x, _cell.position.y, 0);
+            _g_lines[_line]._gems[_column].tag = "_gem";
         }
     }
     void _breakchain()

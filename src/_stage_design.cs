@@ -67,39 +67,35 @@ public class _stage_design : MonoBehaviour
         }
         GetComponent<_gamecontroll>()._attempts.Clear();
 
-        Image imaget = null;
         // The original icon is found by name and always becomes entry 0 of the attempts list; the
         // clones follow it in order.
         Image image = GameObject.Find("_attemp_icon").GetComponent<Image>();
         GetComponent<_gamecontroll>()._attempts.Add(image.gameObject);
-        float width = image.transform.parent.GetComponent<Image>().rectTransform.sizeDelta.x;        
-        width = width - 40;
-        int n = _attempts;
-        if(n < 3)
+        float width = image.transform.parent.GetComponent<Image>().rectTransform.sizeDelta.x - 40;
+        int slots = _attempts;
+        if(slots < 3)
         {
-            n = 3;
+            slots = 3;
         }
         // Each icon side is the parent's width less a 40 unit margin, split over at least three
         // slots, so a 300 wide parent gives 260 / 3 ≈ 86.7 for one to three attempts.
-        float image_width = width/n; 
+        float image_width = width/slots; 
         
         float pos_x = image.rectTransform.anchoredPosition.x;
         for (int i = 1 ; i < _attempts; i++)
         {
-            imaget = Instantiate(image);
-            imaget.transform.parent = image.gameObject.transform.parent;
-            imaget.rectTransform.position = image.rectTransform.position;
-            imaget.rectTransform.localScale = image.rectTransform.localScale;
-            imaget.rectTransform.sizeDelta = new Vector2(image_width,image_width);
+            Image clone = Instantiate(image);
+            clone.transform.parent = image.transform.parent;
+            clone.rectTransform.position = image.rectTransform.position;
+            clone.rectTransform.localScale = image.rectTransform.localScale;
+            clone.rectTransform.sizeDelta = new Vector2(image_width,image_width);
             // Clones are spaced two thirds of an icon width apart from the original, so
             // neighbouring icons overlap; the second clone of an 86.7 wide icon sits about 115.6
             // to the right.
-            float x = image_width/1.5f;
-            x = x * i ;
-            x = pos_x + x;
-            imaget.rectTransform.anchoredPosition = new Vector2(x, image.rectTransform.anchoredPosition.y);
-            imaget.name = "_attemp_icon_clone";
-            GetComponent<_gamecontroll>()._attempts.Add(imaget.gameObject);
+            float x = pos_x + image_width/1.5f * i;
+            clone.rectTransform.anchoredPosition = new Vector2(x, image.rectTransform.anchoredPosition.y);
+            clone.name = "_attemp_icon_clone";
+            GetComponent<_gamecontroll>()._attempts.Add(clone.gameObject);
 
         }
 
@@ -161,7 +157,7 @@ public class _stage_design : MonoBehaviour
             {
                 gems[i].GetComponent<SpriteRenderer>().sprite = changecolor(false);
             }else{
-                gems[i].GetComponent<SpriteRenderer>().sprite = changecolor(true); ;
+                gems[i].GetComponent<SpriteRenderer>().sprite = changecolor(true);
             }
         }
     }
@@ -203,16 +199,15 @@ public class _stage_design : MonoBehaviour
 
         for(int i = 0 ; i < _total_gems; i ++)
         {
-            Sprite gem = changecolor(true);
-            GameObject _clongem2 = Instantiate(Resources.Load("_backgem")) as GameObject;
-            float _w = _size * 2;
-            y += _w;
-            _clongem2.transform.localScale = new Vector3(_size,_size,_size);        
-            _clongem2.GetComponent<SpriteRenderer>().sprite = gem;
-            _clongem2.transform.parent = _parent;
-            _clongem2.transform.localPosition = new Vector3(_x, y, 0);
-            _clongem2.transform.localRotation = Quaternion.identity;
-            _clongem2.name = i.ToString();
+            Sprite sprite = changecolor(true);
+            GameObject _gem = Instantiate(Resources.Load("_backgem")) as GameObject;
+            y += _size * 2;
+            _gem.transform.localScale = new Vector3(_size,_size,_size);        
+            _gem.GetComponent<SpriteRenderer>().sprite = sprite;
+            _gem.transform.parent = _parent;
+            _gem.transform.localPosition = new Vector3(_x, y, 0);
+            _gem.transform.localRotation = Quaternion.identity;
+            _gem.name = i.ToString();
 
             // Lane 0 runs first and creates one row per gem index, so later lanes can fill slot
             // _cell of rows that already exist; building lane 0 later would index past the list.
@@ -222,8 +217,8 @@ public class _stage_design : MonoBehaviour
                 GetComponent<_gamecontroll>()._g_lines.Add(line);
             }
 
-            GetComponent<_gamecontroll>()._g_lines[i]._gems[_cell] = _clongem2.transform;
-            GetComponent<_gamecontroll>()._gems.Add(_clongem2.transform);
+            GetComponent<_gamecontroll>()._g_lines[i]._gems[_cell] = _gem.transform;
+            GetComponent<_gamecontroll>()._gems.Add(_gem.transform);
 
         }
 
@@ -233,8 +228,7 @@ public class _stage_design : MonoBehaviour
     {
         // Gem scale is half the cell width minus 0.05, so a width of 1 gives 0.45 and leaves a
         // small gap between lanes.
-        _size = _width_cells / 2 ;
-        _size = _size - 0.05f;
+        _size = _width_cells / 2 - 0.05f;
     }
     void createstage()
     {
@@ -257,7 +251,7 @@ public class _stage_design : MonoBehaviour
         // position, rotation and scale.
         if(!_found)
         {
-            _object.transform.position = new Vector3(0,0,0);
+            _object.transform.position = Vector3.zero;
         }else{
 
             _object.transform.position = pos;
@@ -267,14 +261,13 @@ public class _stage_design : MonoBehaviour
 
         }
 
-        GameObject[] _gems;
-        _gems = GameObject.FindGameObjectsWithTag("_badgem");
+        GameObject[] _old_gems = GameObject.FindGameObjectsWithTag("_badgem");
         
         
         
-        for(int i = 0 ; i < _gems.Length; i++)
+        for(int i = 0 ; i < _old_gems.Length; i++)
         {
-            DestroyImmediate(_gems[i]);
+            DestroyImmediate(_old_gems[i]);
         }
         GetComponent<_gamecontroll>()._gems.Clear();
         GetComponent<_gamecontroll>()._g_lines.Clear();
@@ -288,19 +281,15 @@ public class _stage_design : MonoBehaviour
 
         // Half of the total lane width plus 0.2 gives the left edge; with 4 cells of 1 the first
         // gem column is at -2.1 + 0.5 = -1.6.
-        float width = (_width_cells * _total_cells) + 0.2f;
-        width = width / 2;
+        float width = ((_width_cells * _total_cells) + 0.2f) / 2;
         Vector3 posl1 = new Vector3(- width, -10 , 0);
-        Vector3 posl2 = new Vector3(- width, 10,  0);
         
         for(int i = 0 ; i < _total_cells ; i++)
         {
-            float v = _width_cells / 2;
-            creategems(posl1.x + v, _object.transform, i);
+            creategems(posl1.x + _width_cells / 2, _object.transform, i);
             // Each later lane moves right by the cell width less 0.1, so columns draw slightly
             // closer together than the cell width.
             posl1.x += _width_cells - 0.1f ;
-            posl2.x += _width_cells ;
         }
     }
 

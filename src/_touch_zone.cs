@@ -18,11 +18,8 @@ public class _touch_zone : MonoBehaviour
     {
        // The zone spans _height_zone centred on _position_zone; position 0 with height 2 covers -1
        // to 1.
-       float pos_min = _height_zone / 2;  
-       pos_min = _position_zone - pos_min;
-       
-       float pos_max = _height_zone / 2;
-       pos_max = _position_zone + pos_max;
+       float pos_min = _position_zone - _height_zone / 2;
+       float pos_max = _position_zone + _height_zone / 2;
         // Needs a "_Game" object carrying _gamecontroll to exist before this Awake runs.
         GameObject.Find("_Game").GetComponent<_gamecontroll>()._usetouchezone(pos_max, pos_min);
     }
@@ -30,11 +27,8 @@ public class _touch_zone : MonoBehaviour
     public void _update_zone()
     {
        
-       float pos_min = _height_zone / 2;  
-       pos_min = _position_zone - pos_min;
-       
-       float pos_max = _height_zone / 2;
-       pos_max = _position_zone + pos_max;
+       float pos_min = _position_zone - _height_zone / 2;
+       float pos_max = _position_zone + _height_zone / 2;
        // Both border lines span a fixed x from -2.92 to 2.92 and sit at z -0.5, in front of the
        // stage.
        _lines[0].SetPosition(0, new Vector3(2.92f , pos_min, -0.5f) );

@@ -2,18 +2,17 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
 
 public class gameover : MonoBehaviour
 {
-    public UnityEngine.UI.Image _newbestscore;
+    public Image _newbestscore;
     public void _g_over()
     {
         _newbestscore.gameObject.SetActive(false);
         _stage_design _stage = GameObject.Find("_Game").GetComponent<_stage_design>();
         
         
-        int bestscore = _stage.gameObject.GetComponent<_gamecontroll>()._score;
+        int bestscore = _stage.GetComponent<_gamecontroll>()._score;
 
        
         
@@ -29,7 +28,7 @@ public class gameover : MonoBehaviour
             }
             else{
                 PlayerPrefs.SetInt("bestscore" , bestscore);
-                StartCoroutine( _move_nbs() );
+                StartCoroutine( _move_newbestscore() );
             }
             
 
@@ -37,19 +36,19 @@ public class gameover : MonoBehaviour
             
 
             PlayerPrefs.SetInt("bestscore" , bestscore);
-            StartCoroutine( _move_nbs() );
+            StartCoroutine( _move_newbestscore() );
 
         }
         
 
-        _stage._HUD[0].text =  _stage.gameObject.GetComponent<_gamecontroll>()._score.ToString();
+        _stage._HUD[0].text =  _stage.GetComponent<_gamecontroll>()._score.ToString();
         _stage._HUD[1].text =  bestscore.ToString();
         // Two HUD slots both show the best score; _HUD needs at least three entries.
         _stage._HUD[2].text =  bestscore.ToString();
 
     }
 
-    IEnumerator _move_nbs()
+    IEnumerator _move_newbestscore()
     {
         _newbestscore.gameObject.SetActive(true);
         

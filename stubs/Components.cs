@@ -209,9 +209,3 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => Engine.scene;
     }
 }
-
-namespace UnityEngine.SocialPlatforms
-{
-    /// <summary> Named by gameover.cs's usings; nothing in it is called. </summary>
-    public interface ISocialPlatform { }
-}

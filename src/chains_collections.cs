@@ -8,9 +8,9 @@ public class _gem_line
     /// <summary>
     /// Keeps the array it is given, one slot per lane, with no copy.
     /// </summary>
-    public _gem_line (Transform[] a)
+    public _gem_line (Transform[] gems)
     {
-        _gems = a;
+        _gems = gems;
     }
 }
 

@@ -51,7 +51,7 @@ public class ButtonChecker : MonoBehaviour
     }
 
     /// <summary>
-    /// Custom mehtod
+    /// Custom method
     /// Processes the note click.
     /// </summary>
     public void OnMouseDown()

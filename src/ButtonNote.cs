@@ -26,7 +26,6 @@ public class ButtonNote : MonoBehaviour
     /// Custom method
     /// Update this instance.
     /// </summary>
-    private Vector3 tempPosition;
     private void Update()
     {
         if (!_move || SongManager.Init.Pause)

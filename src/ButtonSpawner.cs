@@ -30,7 +30,7 @@ public class ButtonSpawner : MonoBehaviour
         ButtonNote button;
         for (int i = 0; i < numOfSpawn; i++)
         {
-            button = Instantiate(prefabButton).GetComponent<ButtonNote>();
+            button = Instantiate(prefabButton);
 			button.transform.parent        = transform;
             button.transform.position   	= transform.position;
             button.transform.localScale     = Vector3.one;
@@ -58,7 +58,7 @@ public class ButtonSpawner : MonoBehaviour
         // When every pooled note is active the pool grows by one instead of failing.
         if (button == null)
         {
-            button = Instantiate(prefabButton).GetComponent<ButtonNote>();
+            button = Instantiate(prefabButton);
 			button.transform.parent       	 = transform;
             button.transform.position       = transform.position;
 			button.transform.localScale     = Vector3.one;

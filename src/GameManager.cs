@@ -193,7 +193,7 @@ public class GameManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Custom Mehtod Spawns the button
+    /// Custom Method Spawns the button
     /// </summary>
     protected void CountSpawn()
     {
@@ -204,7 +204,7 @@ public class GameManager : MonoBehaviour {
             // Picks a random lane; each spawn is followed by a random wait between minSpawnTime
             // and maxSpawnTime.
             int lineNumber  = Random.Range(0, _spawner.Length);
-            ButtonNote note = _spawner[lineNumber].SpawnButton();
+            _spawner[lineNumber].SpawnButton();
             spawnTime       = Random.Range(minSpawnTime, maxSpawnTime);
         }
     }

@@ -35,7 +35,7 @@ public class MainMenu : MonoBehaviour
         // One cover is made per song, and each is given its index in the collection.
         for (int i = 0; i < SongManager.Init.songCollection.Length; i++)
         {
-            SongCover cover = Instantiate(_prefabCover).GetComponent<SongCover>();
+            SongCover cover = Instantiate(_prefabCover);
             cover.transform.parent = _CoverParent.transform;
 
             cover.Setup(i);

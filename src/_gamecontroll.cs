@@ -259,10 +259,10 @@ public class _gamecontroll : MonoBehaviour
         {
             if (Input.GetMouseButtonDown(0))
             {
-                RaycastHit2D _hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
+                Vector3 _point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+                RaycastHit2D _hit = Physics2D.Raycast(_point, Vector2.zero);
                 if (_hit)
                 {
-                    Vector3 _point = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                     if ((_point.y < _ylimits[0] && _point.y > _ylimits[1]) || !_zone_touch)
                     {
                         if (_hit.transform.tag == "_gem")
